@@ -52,9 +52,8 @@ public class GameManager : NetworkBehaviour
     }
 
     public void LobbyMemberLeave(Friend member) {
-        // Cards are named after the player's display name, so two members sharing a name can
-        // remove the wrong card.
-        Destroy(GameObject.Find(member.Name));
+        // Cards are named after the SteamId, so members sharing a display name are told apart.
+        Destroy(GameObject.Find(member.Id.Value.ToString()));
     }
 
     public void Disconnected() {
@@ -75,6 +74,6 @@ public class GameManager : NetworkBehaviour
         var card = Instantiate(playerPrefab, GameObject.Find("PlayerList").transform);
         card.GetComponent<PlayerCard>().Initialize(id, displayName);
         // The name is what LobbyMemberLeave searches for.
-        card.name = displayName;
+        card.name = id.Value.ToString();
     }
 }

@@ -12,8 +12,8 @@ public class Kart : NetworkBehaviour
     [SerializeField] internal VehicleInputs m_Inputs;
 
     [Header("Wheels")]
-    [SerializeField] private readonly WheelCollider[] driveWheel = new WheelCollider[0];
-    [SerializeField] private readonly WheelCollider[] turnWheel = new WheelCollider[0];
+    [SerializeField] private WheelCollider[] driveWheel = new WheelCollider[0];
+    [SerializeField] private WheelCollider[] turnWheel = new WheelCollider[0];
     internal WheelCollider[] wheels = new WheelCollider[0];
 
     [SerializeField] private readonly AnimationCurve turnInputCurve = AnimationCurve.Linear(-1.0f, -1.0f, 1.0f, 1.0f);
@@ -33,7 +33,7 @@ public class Kart : NetworkBehaviour
     [Range(0.01f, 1f)][SerializeField] private float DragMakeup;
 
     [SerializeField] private Transform spawnTransform;
-    [SerializeField] private readonly Transform centerOfMass;
+    [SerializeField] private Transform centerOfMass;
 
     [SerializeField] private float speed;
 
@@ -147,8 +147,8 @@ public class Kart : NetworkBehaviour
                     wheel.brakeTorque = Mathf.Abs(throttle) * brakeForce;
                 }
             }
-            // Downforce scales with signed speed, so it pushes upward while reversing.
-            rb.AddForce(-transform.up * speed * downforce);
+            // Downforce scales with the speed's size, so it presses down while reversing too.
+            rb.AddForce(-transform.up * Mathf.Abs(speed) * downforce);
             if (text != null) text.text = "KMH: " + Mathf.Abs(Mathf.FloorToInt(speed));
 
             if (GetInput(resetInput) != 0) {

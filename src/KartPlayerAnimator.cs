@@ -9,8 +9,10 @@ public class KartPlayerAnimator : NetworkBehaviour
     public Animator PlayerAnimator;
 
     private float steeringSmoother;
+    private Kart kart;
 
     void Awake() {
+        kart = GetComponent<Kart>();
         m_SteerHash = Animator.StringToHash("Steering");
         m_GroundHash = Animator.StringToHash("Grounded");
     }
@@ -22,8 +24,7 @@ public class KartPlayerAnimator : NetworkBehaviour
             // snap the animation.
             steeringSmoother = Mathf.Lerp(steeringSmoother, horizontal, Time.deltaTime * 5);
             PlayerAnimator.SetFloat(m_SteerHash, steeringSmoother);
-            // Grounded is always set true here.
-            PlayerAnimator.SetBool(m_GroundHash, true);
+            PlayerAnimator.SetBool(m_GroundHash, kart.IsGrounded);
         }
     }
 }

@@ -51,8 +51,7 @@ namespace TormeTec.Skripts.Course
         }
         
         /// <summary>
-        /// checkpointArray must hold at least one checkpoint. The lap display is not refreshed
-        /// here.
+        /// checkpointArray must hold at least one checkpoint.
         /// </summary>
         public void SetCourse(Checkpoint[] checkpointArray, int highestLap)
         {
@@ -61,6 +60,7 @@ namespace TormeTec.Skripts.Course
             nextIndex = 0;
             lap = 1;
             lastLap = highestLap;
+            lapText.text = lap + " / " + lastLap;
         }
     }
 }
