@@ -2,14 +2,10 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-/// <summary>
-/// The engine's part: loads an empty scene, fills serialized fields, and sends the scripts their
-/// messages, one frame at a time.
-/// </summary>
+// The engine's part: loads an empty scene, fills serialized fields, and sends the scripts their
+// messages, one frame at a time.
 public static class Engine
 {
-    public const float FrameTime = 0.02f;
-
     public static void LoadEmptyScene() {
         foreach (var go in GameObject.all.ToArray()) Object.Destroy(go);
         Input.axes.Clear();
@@ -26,6 +22,7 @@ public static class Engine
     // A prefab is an asset, not part of the scene.
     public static GameObject Prefab(GameObject go) {
         GameObject.all.Remove(go);
+        foreach (var child in go.transform.children) Prefab(child.gameObject);
         return go;
     }
 
@@ -50,7 +47,7 @@ public static class Engine
 
     public static void Frame() {
         Time.frameCount++;
-        Time.deltaTime = FrameTime;
+        Time.deltaTime = 0.02f;
         Send("FixedUpdate");
         Send("Update");
         Send("LateUpdate");

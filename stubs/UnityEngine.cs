@@ -15,13 +15,11 @@ namespace UnityEngine;
 public class Object
 {
     internal bool destroyed;
-    public string name { get; set; }
+    public virtual string name { get; set; }
 
     // As in Unity, a destroyed object compares equal to null.
     public static bool operator ==(Object a, Object b) => a is null || a.destroyed ? b is null || b.destroyed : ReferenceEquals(a, b);
     public static bool operator !=(Object a, Object b) => !(a == b);
-    public override bool Equals(object o) => o is Object other && this == other;
-    public override int GetHashCode() => base.GetHashCode();
 
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) {
         var copy = Instantiate(original, null);
@@ -107,6 +105,7 @@ public class Component : Object
 {
     public GameObject gameObject { get; internal set; }
     public Transform transform => gameObject.transform;
+    public override string name { get => gameObject.name; set => gameObject.name = value; }
 
     public T GetComponent<T>() => gameObject.GetComponent<T>();
     public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
@@ -127,22 +126,21 @@ public class Behaviour : Component { }
 
 public class MonoBehaviour : Behaviour { }
 
-/// <summary>Keeps its pose relative to its parent, as Unity does; scale is left out.</summary>
+// Keeps its pose relative to its parent; scale is left out.
 public class Transform : Component
 {
     internal readonly List<Transform> children = new();
     private Transform parentTransform;
     public Vector3 localPosition { get; set; }
-    public Quaternion localRotation { get; set; } = Quaternion.identity;
+    internal Quaternion localRotation = Quaternion.identity;
 
+    // Unlike Unity's, setting the parent keeps the local pose.
     public Transform parent {
         get => parentTransform;
         set {
-            var (pos, rot) = (position, rotation);
             parentTransform?.children.Remove(this);
             parentTransform = value;
             value?.children.Add(this);
-            (position, rotation) = (pos, rot);
         }
     }
 
@@ -174,12 +172,16 @@ public struct Vector3
     public float x, y, z;
     public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
+    // The maths is System.Numerics'.
+    public static implicit operator N.Vector3(Vector3 v) => new(v.x, v.y, v.z);
+    public static implicit operator Vector3(N.Vector3 v) => new(v.X, v.Y, v.Z);
+
     public static Vector3 zero => default;
-    public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
-    public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
-    public static Vector3 operator -(Vector3 a) => new(-a.x, -a.y, -a.z);
-    public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
-    public static float Distance(Vector3 a, Vector3 b) => MathF.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y) + (a.z - b.z) * (a.z - b.z));
+    public static Vector3 operator +(Vector3 a, Vector3 b) => N.Vector3.Add(a, b);
+    public static Vector3 operator -(Vector3 a, Vector3 b) => N.Vector3.Subtract(a, b);
+    public static Vector3 operator -(Vector3 a) => -(N.Vector3)a;
+    public static Vector3 operator *(Vector3 a, float d) => (N.Vector3)a * d;
+    public static float Distance(Vector3 a, Vector3 b) => N.Vector3.Distance(a, b);
     public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 }
 
@@ -191,15 +193,12 @@ public struct Quaternion
     public static Quaternion Inverse(Quaternion rotation) => new() { q = N.Quaternion.Inverse(rotation.q) };
     public static Quaternion operator *(Quaternion a, Quaternion b) => new() { q = a.q * b.q };
 
-    public static Vector3 operator *(Quaternion rotation, Vector3 point) {
-        var v = N.Vector3.Transform(new N.Vector3(point.x, point.y, point.z), rotation.q);
-        return new Vector3(v.X, v.Y, v.Z);
-    }
+    public static Vector3 operator *(Quaternion rotation, Vector3 point) => N.Vector3.Transform(point, rotation.q);
 
     // The rotation that turns +z to forward and +y toward upwards, in Unity's left-handed axes.
     public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) {
-        var z = N.Vector3.Normalize(new N.Vector3(forward.x, forward.y, forward.z));
-        var x = N.Vector3.Normalize(N.Vector3.Cross(new N.Vector3(upwards.x, upwards.y, upwards.z), z));
+        var z = N.Vector3.Normalize(forward);
+        var x = N.Vector3.Normalize(N.Vector3.Cross(upwards, z));
         var y = N.Vector3.Cross(z, x);
         return new() { q = N.Quaternion.CreateFromRotationMatrix(new N.Matrix4x4(x.X, x.Y, x.Z, 0, y.X, y.Y, y.Z, 0, z.X, z.Y, z.Z, 0, 0, 0, 0, 1)) };
     }
@@ -208,7 +207,6 @@ public struct Quaternion
 public struct Rect
 {
     public float x, y, width, height;
-    public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 }
 
 public static class Mathf
@@ -226,7 +224,7 @@ public static class Time
     public static float deltaTime { get; internal set; }
 }
 
-/// <summary>Stands in for the keyboard: the example sets each axis's value by name.</summary>
+// Stands in for the keyboard: the example sets each axis by name.
 public static class Input
 {
     internal static readonly Dictionary<string, float> axes = new();
@@ -268,11 +266,11 @@ public class Material : Object { }
 public class Camera : Behaviour
 {
     public float fieldOfView = 60f;
-    public Rect pixelRect = new(0, 0, 1920, 1080);
+    public Rect pixelRect = new() { width = 1920, height = 1080 };
 
     public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").FirstOrDefault()?.GetComponent<Camera>();
 
-    // Perspective projection: x and y in pixels from the bottom left, z the depth in front of the camera.
+    // x and y in pixels from the bottom left, z the depth in front of the camera.
     public Vector3 WorldToScreenPoint(Vector3 position) {
         var p = transform.InverseTransformDirection(position - transform.position);
         var focal = pixelRect.height / 2 / MathF.Tan(fieldOfView * MathF.PI / 360f);
@@ -296,7 +294,7 @@ public class RectTransform : Transform
     }
 }
 
-/// <summary>No simulation: forces add up into force, and nothing moves by itself.</summary>
+// No simulation: forces add up, and nothing moves by itself.
 public class Rigidbody : Component
 {
     public Vector3 velocity, angularVelocity, centerOfMass;
@@ -336,7 +334,7 @@ public struct Keyframe
     public Keyframe(float time, float value) { this.time = time; this.value = value; }
 }
 
-/// <summary>Interpolates linearly between keys and holds the end values outside them.</summary>
+// Linear between keys, holding the end values outside them.
 public class AnimationCurve
 {
     private readonly Keyframe[] keys;

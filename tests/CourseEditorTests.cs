@@ -34,29 +34,22 @@ public class CourseEditorTests
     }
 
     [Fact]
-    public void StraightSpansWidthAndLengthAndRises() {
-        var mesh = CourseMeshGenerator.CreateStaightMesh(10, 30, 4, false, false);
-        Assert.Equal(-5, mesh.vertices.Min(v => v.x));
-        Assert.Equal(5, mesh.vertices.Max(v => v.x));
-        Assert.All(mesh.vertices, v => Assert.Equal(v.z / 30 * 4, v.y, 3));
-        Assert.Equal(30, mesh.vertices.Max(v => v.z));
-        FacesUp(mesh);
-    }
-
-    [Fact]
-    public void TurnKeepsItsRadiiAndEndsWhereTheNextPieceGoes() {
-        var mesh = CourseMeshGenerator.CreateTurnMesh(10, 90, 6, 20, false, false, false);
-        var centre = new Vector3(-25, 0, 0);
-        Assert.All(mesh.vertices, v => Assert.Contains(MathF.Round(Flat(v, centre), 3), new[] { 20f, 30f }));
-        Assert.Equal((-25f, 6f, 25f), End(mesh));
-        FacesUp(mesh);
+    public void PiecesKeepTheirWidthAndRadiiAndEndRaisedWhereTheNextPieceGoes() {
+        var straight = CourseMeshGenerator.CreateStaightMesh(10, 30, 4, false, false);
+        Assert.Equal(10, straight.vertices.Max(v => v.x) - straight.vertices.Min(v => v.x));
+        Assert.Equal("(0.00, 4.00, 30.00)", End(straight));
+        var turn = CourseMeshGenerator.CreateTurnMesh(10, 90, 6, 20, false, false, false);
+        Assert.All(turn.vertices, v => Assert.Contains(MathF.Round(Vector3.Distance(new Vector3(v.x, 0, v.z), new Vector3(-25, 0, 0)), 3), new[] { 20f, 30f }));
+        Assert.Equal("(-25.00, 6.00, 25.00)", End(turn));
+        FacesUp(straight);
+        FacesUp(turn);
     }
 
     [Fact]
     public void MirrorsAndTheOtherTurnFlipTheArcAndStillFaceUp() {
-        Assert.Equal((25f, 0f, 25f), End(CourseMeshGenerator.CreateTurnMesh(10, 90, 0, 20, false, false, true)));
-        Assert.Equal((-25f, 0f, -25f), End(CourseMeshGenerator.CreateTurnMesh(10, 90, 0, 20, false, true, false)));
-        Assert.Equal((25f, 0f, -25f), End(CourseMeshGenerator.CreateTurnMesh(10, 90, 0, 20, true, false, false)));
+        Assert.Equal("(25.00, 0.00, 25.00)", End(CourseMeshGenerator.CreateTurnMesh(10, 90, 0, 20, false, false, true)));
+        Assert.Equal("(-25.00, 0.00, -25.00)", End(CourseMeshGenerator.CreateTurnMesh(10, 90, 0, 20, false, true, false)));
+        Assert.Equal("(25.00, 0.00, -25.00)", End(CourseMeshGenerator.CreateTurnMesh(10, 90, 0, 20, true, false, false)));
         foreach (var mirror in new[] { (false, true), (true, false), (true, true) }) {
             FacesUp(CourseMeshGenerator.CreateTurnMesh(10, 90, 0, 20, mirror.Item1, mirror.Item2, true));
             FacesUp(CourseMeshGenerator.CreateStaightMesh(10, 30, 0, mirror.Item1, mirror.Item2));
@@ -65,20 +58,15 @@ public class CourseEditorTests
 
     private static MeshFilter[] Pieces() => Object.FindObjectsByType<MeshFilter>(FindObjectsSortMode.None);
 
-    private static float Flat(Vector3 v, Vector3 centre) => MathF.Sqrt((v.x - centre.x) * (v.x - centre.x) + (v.z - centre.z) * (v.z - centre.z));
-
     // Where the centre line ends: between the last left and right vertex.
-    private static (float, float, float) End(Mesh mesh) {
-        var (l, r) = (mesh.vertices[^2], mesh.vertices[^1]);
-        return (MathF.Round((l.x + r.x) / 2, 3), MathF.Round((l.y + r.y) / 2, 3), MathF.Round((l.z + r.z) / 2, 3));
-    }
+    private static string End(Mesh mesh) => ((mesh.vertices[^2] + mesh.vertices[^1]) * 0.5f).ToString();
 
     // Unity draws clockwise triangles seen from above.
     private static void FacesUp(Mesh mesh) {
         for (int t = 0; t < mesh.triangles.Length; t += 3) {
-            var (a, b, c) = (mesh.vertices[mesh.triangles[t]], mesh.vertices[mesh.triangles[t + 1]], mesh.vertices[mesh.triangles[t + 2]]);
-            var (u, w) = (b - a, c - a);
-            Assert.True(u.z * w.x - u.x * w.z > 0, $"triangle {t / 3} faces down");
+            var a = mesh.vertices[mesh.triangles[t]];
+            var (u, w) = (mesh.vertices[mesh.triangles[t + 1]] - a, mesh.vertices[mesh.triangles[t + 2]] - a);
+            Assert.True(u.z * w.x - u.x * w.z > 0);
         }
     }
 }

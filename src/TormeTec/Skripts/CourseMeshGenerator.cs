@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace TormeTec.Skripts
@@ -14,9 +15,12 @@ namespace TormeTec.Skripts
 
         public static Mesh CreateStaightMesh(float width, float length, float height, bool isXAligned, bool isInverted)
         {
-            var left = new List<Vector3> { new Vector3(-width / 2, 0, 0), new Vector3(-width / 2, height, length) };
-            var right = new List<Vector3> { new Vector3(width / 2, 0, 0), new Vector3(width / 2, height, length) };
-            return CreateStrip(left, right, isXAligned, isInverted);
+            var edges = new List<Vector3>
+            {
+                new Vector3(-width / 2, 0, 0), new Vector3(width / 2, 0, 0),
+                new Vector3(-width / 2, height, length), new Vector3(width / 2, height, length)
+            };
+            return CreateStrip(edges, isXAligned, isInverted);
         }
 
         /// <summary>
@@ -28,16 +32,15 @@ namespace TormeTec.Skripts
             float side = isOtherTurn ? 1f : -1f;
             float radius = innerRadius + width / 2;
             int segments = Math.Max(1, (int)Math.Ceiling(degrees / DegreesPerSegment));
-            var left = new List<Vector3>();
-            var right = new List<Vector3>();
+            var edges = new List<Vector3>();
             for (int i = 0; i <= segments; i++)
             {
                 float angle = degrees * i / segments * MathF.PI / 180f;
                 float y = height * i / segments;
-                left.Add(ArcPoint(side, radius, radius + side * width / 2, angle, y));
-                right.Add(ArcPoint(side, radius, radius - side * width / 2, angle, y));
+                edges.Add(ArcPoint(side, radius, radius + side * width / 2, angle, y));
+                edges.Add(ArcPoint(side, radius, radius - side * width / 2, angle, y));
             }
-            return CreateStrip(left, right, isXAligned, isInverted);
+            return CreateStrip(edges, isXAligned, isInverted);
         }
 
         private static Vector3 ArcPoint(float side, float radius, float distance, float angle, float y)
@@ -45,23 +48,21 @@ namespace TormeTec.Skripts
             return new Vector3(side * (radius - distance * MathF.Cos(angle)), y, distance * MathF.Sin(angle));
         }
 
-        private static Mesh CreateStrip(List<Vector3> left, List<Vector3> right, bool isXAligned, bool isInverted)
+        /// <summary>
+        /// edges holds the left and then the right edge of each cross-section, from the start.
+        /// </summary>
+        private static Mesh CreateStrip(List<Vector3> edges, bool isXAligned, bool isInverted)
         {
-            var vertices = new Vector3[left.Count * 2];
             var triangles = new List<int>();
             // A single mirror reverses the winding, so the triangles are flipped to keep facing up.
             bool isMirrored = isXAligned != isInverted;
-            for (int i = 0; i < left.Count; i++)
+            for (int i = 2; i < edges.Count; i += 2)
             {
-                vertices[2 * i] = Mirror(left[i], isXAligned, isInverted);
-                vertices[2 * i + 1] = Mirror(right[i], isXAligned, isInverted);
-                if (i == 0) continue;
-                int left0 = 2 * i - 2, right0 = 2 * i - 1, left1 = 2 * i, right1 = 2 * i + 1;
                 triangles.AddRange(isMirrored
-                    ? new[] { left0, right0, left1, left1, right0, right1 }
-                    : new[] { left0, left1, right0, left1, right1, right0 });
+                    ? new[] { i - 2, i - 1, i, i, i - 1, i + 1 }
+                    : new[] { i - 2, i, i - 1, i, i + 1, i - 1 });
             }
-            var mesh = new Mesh { vertices = vertices, triangles = triangles.ToArray() };
+            var mesh = new Mesh { vertices = edges.Select(v => Mirror(v, isXAligned, isInverted)).ToArray(), triangles = triangles.ToArray() };
             mesh.RecalculateNormals();
             return mesh;
         }
