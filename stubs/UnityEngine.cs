@@ -206,7 +206,7 @@ public struct Quaternion
 
 public struct Rect
 {
-    public float x, y, width, height;
+    public float width, height;
 }
 
 public static class Mathf
