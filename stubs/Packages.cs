@@ -34,7 +34,7 @@ namespace Unity.Netcode
     public class NetworkManager : MonoBehaviour
     {
         public static NetworkManager Singleton { get; private set; }
-        public ulong LocalClientId { get; internal set; }
+        public ulong LocalClientId { get; }
 
         private void Awake() => Singleton = this;
     }
