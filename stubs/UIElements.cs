@@ -54,7 +54,7 @@ public class Button : VisualElement
 
 public class UIDocument : MonoBehaviour
 {
-    /// <summary>Path of the .uxml file.</summary>
+    // Path of the .uxml file.
     public string visualTreeAsset;
     private VisualElement root;
 

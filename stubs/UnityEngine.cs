@@ -214,7 +214,6 @@ public static class Mathf
     public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0f, 1f);
     public static float Sign(float f) => f >= 0f ? 1f : -1f;
     public static float Abs(float f) => Math.Abs(f);
-    public static int Abs(int value) => Math.Abs(value);
     public static int FloorToInt(float f) => (int)MathF.Floor(f);
 }
 
