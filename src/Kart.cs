@@ -67,10 +67,12 @@ public class Kart : NetworkBehaviour
         }
     }
 
+    [Rpc(SendTo.Everyone)]
     void UpdateNameToRpc(string name) {
         GetComponentInChildren<TMP_Text>().text = name;
     }
 
+    [Rpc(SendTo.Owner)]
     void RequestNameFromOwnerRpc() {
         UpdateNameToRpc(_name);
     }
@@ -106,7 +108,7 @@ public class Kart : NetworkBehaviour
     }
 
     void FixedUpdate() {
-        if (IsServer) {
+        if (IsOwner) {
             ApplyPhysicsToKartServerRpc(GetInput(throttleInput), GetInput(turnInput), GetInput(brakeInput));
         }
     }

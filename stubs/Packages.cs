@@ -40,6 +40,10 @@ namespace Unity.Netcode
     }
 
     public class ServerRpcAttribute : System.Attribute { }
+
+    public class RpcAttribute : System.Attribute { public RpcAttribute(SendTo target) { } }
+
+    public enum SendTo { Owner, Everyone }
 }
 
 namespace Unity.Netcode.Components

@@ -40,7 +40,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void DownforcePressesDownBothWaysAndBoostPushes() {
+    public void DownforcePressesDownBothWaysOnTheOwnersStepsAndBoostPushes() {
         var body = Scenes.Race().GetComponent<Rigidbody>();
         foreach (var speed in new[] { 10f, -10f }) {
             body.force = Vector3.zero;
@@ -49,8 +49,10 @@ public class RaceTests
             Assert.True(body.force.y < 0);
         }
         body.force = Vector3.zero;
+        body.GetComponent<Kart>().IsOwner = false;
+        Engine.Frame();
         body.GetComponent<Kart>().ApplyBoost(new Vector3(0, 0, 100));
-        Assert.Equal(100, body.force.z);
+        Assert.Equal("(0.00, 0.00, 100.00)", body.force.ToString());
     }
 
     [Fact]
