@@ -45,7 +45,7 @@ public class CourseCreator : MonoBehaviour
         currentMeshFilter = courseComponents[0].GetComponent<MeshFilter>();
 
         cam =  FindFirstObjectByType<CinemachineVirtualCamera>();
-        root = GetComponent<UnityEngine.UIElements.UIDocument>().rootVisualElement;
+        root = GetComponent<UIDocument>().rootVisualElement;
         curveElement = root.Q<VisualElement>("curveSettings");
         straightElement = root.Q<VisualElement>("straightSettings");
         InitializeButtons();
